@@ -151,6 +151,7 @@ namespace execute
       catch
       {
       }
+      this.item = new string[4];
       for (int index = 0; index < this.iCnt; ++index)
       {
         this.item[0] = this.sDelay[index];
