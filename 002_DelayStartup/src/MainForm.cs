@@ -654,6 +654,7 @@ namespace DelayStartup
 			catch{}
 
 			// リストに追加
+			item = new string[4];
 			for(i=0; i < iCnt; i++)
 			{
 				item[0] = sDelay[i];
