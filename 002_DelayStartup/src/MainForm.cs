@@ -631,25 +631,27 @@ namespace DelayStartup
 
 			try
 			{
-				StreamReader syokiFile = new StreamReader(datname, Encoding.GetEncoding("shift_jis"));
-
-
-				while((str = syokiFile.ReadLine()) != null )
+				using(StreamReader syokiFile = new StreamReader(datname, Encoding.GetEncoding("shift_jis")))
 				{
-					// A line with fewer than four fields throws here. The catch keeps the entries
-					// read so far and drops the rest of the file.
-					item = str.Split('\t');
-
-					sDelay[iCnt]    = item[0];
-					sFileName[iCnt] = item[1];
-					sFullPath[iCnt] = item[2];
-					sDir[iCnt]      = item[3];
-					iCnt++;
 
 
+					while((str = syokiFile.ReadLine()) != null )
+					{
+						// A line with fewer than four fields throws here. The catch keeps the entries
+						// read so far and drops the rest of the file.
+						item = str.Split('\t');
+
+						sDelay[iCnt]    = item[0];
+						sFileName[iCnt] = item[1];
+						sFullPath[iCnt] = item[2];
+						sDir[iCnt]      = item[3];
+						iCnt++;
+
+
+					}
+
+					syokiFile.Close();
 				}
-
-				syokiFile.Close();
 			}
 			catch{}
 
