@@ -18,17 +18,12 @@ namespace tests
       Directory.CreateDirectory(dirB);
       string exe = Path.Combine(folder, "execute.exe");
       File.Copy(typeof (execute.MainForm).Assembly.Location, exe);
-      string script = Path.Combine(folder, "mark.sh");
-      File.WriteAllText(script, "#!/bin/sh\npwd > mark\n");
-      Process.Start("chmod", "+x " + script).WaitForExit();
+      string script = EditorTests.Script(folder);
       File.WriteAllText(Path.Combine(folder, "List.dat"),
         "1\tmark.sh\t" + script + "\t" + dirA + "\r\n2\tmark.sh\t" + script + "\t" + dirB + "\r\n\r\n",
         Encoding.GetEncoding("shift_jis"));
 
-      ProcessStartInfo startInfo = new ProcessStartInfo("mono", "\"" + exe + "\"");
-      startInfo.UseShellExecute = false;
-      startInfo.EnvironmentVariables["MONO_IOMAP"] = "all";
-      Process launcher = Process.Start(startInfo);
+      Process launcher = Process.Start("mono", "\"" + exe + "\"");
 
       Assert.True(launcher.WaitForExit(30000));
       Assert.Equal(dirA, File.ReadAllText(Path.Combine(dirA, "mark")).Trim());
