@@ -9,7 +9,7 @@ namespace tests
   public class LauncherTests
   {
     [Fact]
-    public void LaunchesEachEntryInItsDirectoryAtItsDelayThenCloses()
+    public void LaunchesEachEntryInItsDirectoryAtItsDelayThenClosesAfterTheLongest()
     {
       string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
       string dirA = Path.Combine(folder, "a");
@@ -20,7 +20,7 @@ namespace tests
       File.Copy(typeof (execute.MainForm).Assembly.Location, exe);
       string script = EditorTests.Script(folder);
       File.WriteAllText(Path.Combine(folder, "List.dat"),
-        "1\tmark.sh\t" + script + "\t" + dirA + "\r\n2\tmark.sh\t" + script + "\t" + dirB + "\r\n\r\n",
+        "2\tmark.sh\t" + script + "\t" + dirA + "\r\n1\tmark.sh\t" + script + "\t" + dirB + "\r\n\r\n",
         Encoding.GetEncoding("shift_jis"));
 
       Process launcher = Process.Start("mono", "\"" + exe + "\"");

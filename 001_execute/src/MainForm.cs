@@ -129,24 +129,25 @@ namespace execute
 
     private void loadData()
     {
-      StreamReader streamReader;
       try
       {
-        streamReader = new StreamReader(this.datname, Encoding.GetEncoding("shift_jis"));
-        string str1;
-        while ((str1 = streamReader.ReadLine()) != null)
+        using (StreamReader streamReader = new StreamReader(this.datname, Encoding.GetEncoding("shift_jis")))
         {
-          // Each line needs at least four tab-separated fields and a numeric delay. A malformed
-          // line, or a 301st line, stops the reading, but the lines already read are kept.
-          this.item = str1.Split('\t');
-          this.sDelay[this.iCnt] = this.item[0];
-          this.sFileName[this.iCnt] = this.item[1];
-          this.sFullPath[this.iCnt] = this.item[2];
-          this.sDir[this.iCnt] = this.item[3];
-          this.iDelay[this.iCnt] = int.Parse(this.sDelay[this.iCnt]);
-          ++this.iCnt;
+          string str1;
+          while ((str1 = streamReader.ReadLine()) != null)
+          {
+            // Each line needs at least four tab-separated fields and a numeric delay. A malformed
+            // line, or a 301st line, stops the reading, but the lines already read are kept.
+            this.item = str1.Split('\t');
+            this.sDelay[this.iCnt] = this.item[0];
+            this.sFileName[this.iCnt] = this.item[1];
+            this.sFullPath[this.iCnt] = this.item[2];
+            this.sDir[this.iCnt] = this.item[3];
+            this.iDelay[this.iCnt] = int.Parse(this.sDelay[this.iCnt]);
+            ++this.iCnt;
+          }
+          streamReader.Close();
         }
-        streamReader.Close();
       }
       catch
       {
@@ -216,9 +217,8 @@ namespace execute
           {
           }
           Thread.Sleep(500);
-          // The form closes as soon as the last line of the list is launched, whatever the delays
-          // of the other entries.
-          if (index == this.iCnt - 1)
+          // The form closes once no entry of the list is left waiting for its delay.
+          if (Array.FindIndex(this.iDelay, 0, this.iCnt, delay => delay != 9999) == -1)
             this.Close();
         }
       }
