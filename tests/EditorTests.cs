@@ -137,7 +137,17 @@ namespace tests
 			List(form).Sort();
 			Assert.Equal("0010|日本語.exe|C:\\b\\日本語.exe|C:\\b\n0120|a.exe|C:\\a\\a.exe|C:\\a\n0300|c.exe|C:\\c.exe|C:\\", Rows(form));
 
+			// 書き込めないと、メッセージを出して閉じない
+			bool failed = false;
+			using(new FileStream(Path.Combine(folder, "List.dat"), FileMode.Open, FileAccess.Read, FileShare.Read))
+			{
+				Drive(() => Click(form, "cmdOK_Click"), f => { failed = true; f.DialogResult = DialogResult.OK; });
+			}
+			Assert.True(failed);
+			Assert.False(form.IsDisposed);
+
 			Click(form, "cmdOK_Click");
+			Assert.True(form.IsDisposed);
 			Assert.Equal(new string[] { "0010\t日本語.exe\tC:\\b\\日本語.exe\tC:\\b", "0120\ta.exe\tC:\\a\\a.exe\tC:\\a", "0300\tc.exe\tC:\\c.exe\tC:\\" },
 				File.ReadAllLines(Path.Combine(folder, "List.dat"), sjis));
 		}
@@ -148,8 +158,14 @@ namespace tests
 			MainForm form = NewEditor();
 			DataObject data = new DataObject(DataFormats.FileDrop, new string[] { "C:\\Tools\\app.exe" });
 
-			Call(form, "MainForm_DragEnter", form, new DragEventArgs(data, 0, 0, 0, DragDropEffects.Copy, DragDropEffects.None));
+			DragEventArgs drag = new DragEventArgs(data, 0, 0, 0, DragDropEffects.Copy, DragDropEffects.None);
 
+			// 上を通るだけでは追加しない
+			Call(form, "MainForm_DragEnter", form, drag);
+			Assert.Equal(DragDropEffects.Copy, drag.Effect);
+			Assert.Equal("", Rows(form));
+
+			Call(form, "MainForm_DragDrop", form, drag);
 			Assert.Equal("0120|app.exe|C:\\Tools\\app.exe|C:\\Tools", Rows(form));
 		}
 

@@ -293,6 +293,7 @@ namespace DelayStartup
 			this.Text = "Windows遅延起動スタートアップTool";
 			this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.MainForm_FormClosing);
 			this.Load += new System.EventHandler(this.MainForm_Load);
+			this.DragDrop += new System.Windows.Forms.DragEventHandler(this.MainForm_DragDrop);
 			this.DragEnter += new System.Windows.Forms.DragEventHandler(this.MainForm_DragEnter);
 			this.ResumeLayout(false);
 			this.PerformLayout();
@@ -482,9 +483,20 @@ namespace DelayStartup
 
 
 		//---------------------------------------------------
-		// ドラッグドロップ時
+		// ドラッグ進入時
 		//---------------------------------------------------
 		private void MainForm_DragEnter(object sender, System.Windows.Forms.DragEventArgs e)
+		{
+			if( e.Data.GetDataPresent(DataFormats.FileDrop) )
+			{
+				e.Effect = DragDropEffects.Copy;
+			}
+		}
+
+		//---------------------------------------------------
+		// ドラッグドロップ時
+		//---------------------------------------------------
+		private void MainForm_DragDrop(object sender, System.Windows.Forms.DragEventArgs e)
 		{
 			string[] files;
 			int    n;
@@ -578,7 +590,7 @@ namespace DelayStartup
 		//---------------------------------------------------
 		// リストデータをファイルへ保存
 		//---------------------------------------------------
-		private void saveData()
+		private bool saveData()
 		{
 			string str;
 			int i;
@@ -598,7 +610,8 @@ namespace DelayStartup
 			try
 			{
 
-			StreamWriter syokiFile = new StreamWriter(datname, false, Encoding.GetEncoding("shift_jis"));
+			using(StreamWriter syokiFile = new StreamWriter(datname, false, Encoding.GetEncoding("shift_jis")))
+			{
 
 			for (i = 0; i < iCnt; i++)
 			{
@@ -611,8 +624,14 @@ namespace DelayStartup
 
 			syokiFile.Close();
 			}
+			}
 
-			catch{}
+			catch{
+				string msg = datname + "の保存に失敗しました";
+				MessageBox.Show(msg);
+				return false;
+			}
+			return true;
 		
 		}
 
@@ -681,8 +700,10 @@ namespace DelayStartup
 		//---------------------------------------------------
 		private void cmdOK_Click(object sender, System.EventArgs e)
 		{
-			saveData();
-			this.Close();
+			if(saveData())
+			{
+				this.Close();
+			}
 		}
 
 		//---------------------------------------------------
@@ -698,8 +719,12 @@ namespace DelayStartup
 		//---------------------------------------------------
 		private void cmdTest_Click(object sender, System.EventArgs e)
 		{
-			// Saving first makes List.dat match the visible list before the launcher starts.
-			saveData();
+			// Saving first makes List.dat match the visible list before the launcher starts. If the
+			// save fails, the launcher is not started.
+			if(!saveData())
+			{
+				return;
+			}
 			ProcessStartInfo testps = new ProcessStartInfo();
 			testps.FileName         = execname;
 			testps.WorkingDirectory = curdir;
