@@ -43,7 +43,7 @@ namespace execute
 
     private void InitializeComponent()
     {
-      this.components = (IContainer) new System.ComponentModel.Container();
+      this.components = new System.ComponentModel.Container();
       System.ComponentModel.ComponentResourceManager componentResourceManager = new System.ComponentModel.ComponentResourceManager(typeof (MainForm));
       this.timer1 = new System.Windows.Forms.Timer(this.components);
       this.lvList = new ListView();
@@ -85,8 +85,8 @@ namespace execute
       this.AutoScaleDimensions = new SizeF(6f, 12f);
       this.AutoScaleMode = AutoScaleMode.Font;
       this.ClientSize = new System.Drawing.Size(904, 333);
-      this.Controls.Add((Control) this.lblStatus);
-      this.Controls.Add((Control) this.lvList);
+      this.Controls.Add(this.lblStatus);
+      this.Controls.Add(this.lvList);
       this.FormBorderStyle = FormBorderStyle.FixedDialog;
       this.Icon = (System.Drawing.Icon) componentResourceManager.GetObject("$this.Icon");
       this.MaximizeBox = false;
@@ -133,12 +133,12 @@ namespace execute
       {
         using (StreamReader streamReader = new StreamReader(this.datname, Encoding.GetEncoding("shift_jis")))
         {
-          string str1;
-          while ((str1 = streamReader.ReadLine()) != null)
+          string line;
+          while ((line = streamReader.ReadLine()) != null)
           {
             // Each line needs at least four tab-separated fields and a numeric delay. A malformed
             // line, or a 301st line, stops the reading, but the lines already read are kept.
-            this.item = str1.Split('\t');
+            this.item = line.Split('\t');
             this.sDelay[this.iCnt] = this.item[0];
             this.sFileName[this.iCnt] = this.item[1];
             this.sFullPath[this.iCnt] = this.item[2];
@@ -174,10 +174,9 @@ namespace execute
       // spent sleeping in a busy tick makes launches run later than their delays.
       ++this.iTimer;
       this.dt2 = DateTime.Now;
-      int num1 = (int) (this.dt2.Subtract(this.dt1).TotalMilliseconds / 1000.0);
-      string str = "経過時間: " + num1.ToString();
-      this.Text = num1.ToString();
-      this.lblStatus.Text = str;
+      int elapsed = (int) (this.dt2.Subtract(this.dt1).TotalMilliseconds / 1000.0);
+      this.Text = elapsed.ToString();
+      this.lblStatus.Text = "経過時間: " + elapsed.ToString();
       for (int index = 0; index < this.iCnt; ++index)
       {
         // A delay of 9999 doubles as the "already launched" mark, so an entry listed with 9999 is
@@ -187,20 +186,18 @@ namespace execute
           this.iDelay[index] = 9999;
           try
           {
-            string sFullPath = this.sFullPath[index];
-            string sDir = this.sDir[index];
             // An empty directory field means the path is pasted into the Start menu search box and
             // run from there instead of started directly.
-            if (!sDir.Equals(""))
+            if (!this.sDir[index].Equals(""))
             {
               ProcessStartInfo processStartInfo = new ProcessStartInfo();
-              processStartInfo.FileName = sFullPath;
-              processStartInfo.WorkingDirectory = sDir;
+              processStartInfo.FileName = this.sFullPath[index];
+              processStartInfo.WorkingDirectory = this.sDir[index];
               Process.Start(processStartInfo);
             }
             else
             {
-              Clipboard.SetText(sFullPath);
+              Clipboard.SetText(this.sFullPath[index]);
               Thread.Sleep(200);
               SendKeys.Send("^{ESC}");
               Thread.Sleep(500);

@@ -6,6 +6,6 @@ namespace execute
   internal static class Program
   {
     [STAThread]
-    private static void Main() => Application.Run((Form) new MainForm());
+    private static void Main() => Application.Run(new MainForm());
   }
 }
