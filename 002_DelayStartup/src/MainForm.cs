@@ -499,7 +499,6 @@ namespace DelayStartup
 		private void MainForm_DragDrop(object sender, System.Windows.Forms.DragEventArgs e)
 		{
 			string[] files;
-			int    n;
 			string strName;
 
 			string chkName;

@@ -2,7 +2,7 @@
 // Stand-in for the Windows Script Host's COM interop assembly (IWshRuntimeLibrary), with only the
 // members the editor calls: not Windows Script Host itself. CreateShortcut reads the working
 // directory of a .lnk file (WORKING_DIR of the Shell Link binary format). Under Mono there is no
-// COM: the CLSID activation in MainForm_DragEnter cannot create this class (shared/NOTES.md).
+// COM: the CLSID activation in MainForm_DragDrop cannot create this class (shared/NOTES.md).
 //---------------------------------------------------
 using System;
 using System.IO;
